@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class TilePreview : MonoBehaviour
+{
+	void Start ()
+	{
+	
+	}
+	
+	void Update ()
+	{
+	
+	}
+}
