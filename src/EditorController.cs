@@ -31,6 +31,7 @@ public class EditorController : MonoBehaviour
 		{
 			levelMatrix.Initialize(editingGrid.gridWidth, editingGrid.gridHeight);
 		}
+		else levelMatrix.CloneFrom(GameObject.Find("LevelPreserver").GetComponent<LevelPreserver>().preservedLevel, true);
 		ItemSpawner.ApplyMaterialOn(tilePreviewBlock, itemSpawner.displayMaterial, Robot.redColor);
 		CopyColor();
 	}

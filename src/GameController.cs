@@ -58,6 +58,7 @@ public class GameController : MonoBehaviour {
             if (tile.blockId == TileDatabase.spawnPoint.tileId) {
                 GameObject robotBase = Instantiate(robotPrefab);
                 Robot item = robotBase.AddComponent<Robot>();
+                item.enabled = false;
 
                 item.SetupRobot(robotList.Count, this, levelMatrix, tile, tile.blockData.Equals("r") ? TileDatabase.BlockTypes.RED : TileDatabase.BlockTypes.BLUE, robotSpawner, robotPrefab, labeler);
                 robotList.Add(item);

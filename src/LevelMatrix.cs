@@ -73,10 +73,7 @@ public class LevelMatrix : MonoBehaviour {
 			data.type = blockData.prefab;
 			data.prefabData = blockData;
 			data.rotation = rotation;
-			int ignore;
-			if (Int32.TryParse(blockData.prefab.name.Split (new char[]{ '-' })[0], out ignore)) {
-				data.blockId = Int32.Parse (blockData.prefab.name.Split (new char[]{ '-' })[0]);
-			}
+			data.blockId = blockData.tileId;
 			data.gameObject = @Instantiate(data.type);
 			data.gameObject.AddComponent<BoxCollider> ().size = new Vector3 (1.9f, 1.9f, 1.9f);
 			data.isAir = false;

@@ -107,9 +107,9 @@ public class ThumbSpawner : MonoBehaviour, ILevelSelectHandler
 			textPageIndex.gameObject.SetActive (false);
 		}
 
-		if (transform.Find ("LevelPreserver"))
+		if (GameObject.Find ("LevelPreserver"))
 		{
-			Destroy (transform.Find ("LevelPreserver"));
+			Destroy (GameObject.Find ("LevelPreserver"));
 		}
 	}
 

@@ -1,0 +1,4 @@
+public interface IUserInterface {
+
+	bool IsMouseOverGui();
+}
