@@ -82,7 +82,8 @@ public static class Commands
 	{
 		if (!t.gameObject.activeInHierarchy) return;
 		RectTransform rect = t as RectTransform;
-		string text = t.GetComponent<Text>() != null ? t.GetComponent<Text>().text : t.GetComponent<InputField>() != null ? t.GetComponent<InputField>().text : null;
+		string text = t.GetComponent<Text>() != null ? t.GetComponent<Text>().text : t.GetComponent<InputField>() != null ? t.GetComponent<InputField>().text
+			: t.GetComponent<Slider>() != null ? t.GetComponent<Slider>().value.ToString(CultureInfo.InvariantCulture) : null;
 		Console.WriteLine(path + " " + (rect != null ? rect.anchoredPosition.ToString() : t.position.ToString()) + (text != null ? " \"" + text + "\"" : ""));
 		foreach (Transform child in t) Dump(child, path + "/" + child.name);
 	}

@@ -47,7 +47,7 @@ public abstract class Game : IDisposable
 		{
 			w.Write(new byte[] { 186, 218, 34 });
 			foreach (string line in new[] { "LEVEL_NAME=" + name, "LEVEL_SIZE_X=10", "LEVEL_SIZE_Z=10", "MAX_TILES=" + maxTiles,
-				"TILE_COLOR=0.5,0.5,0.5", "LEVEL_DATA_START:" + tiles.Length }.Concat(tiles).Concat(new[] { "LEVEL_DATA_END" }))
+				"TILE_COLOR=0.25,0.5,0.75", "LEVEL_DATA_START:" + tiles.Length }.Concat(tiles).Concat(new[] { "LEVEL_DATA_END" }))
 				w.Write(line);
 		}
 	}

@@ -31,6 +31,7 @@ namespace UnityEngine
 
 		public static void Frame()
 		{
+			DestroyPending();
 			Time.time += Time.deltaTime;
 			Time.frameCount++;
 			MonoBehaviour[] starting;
@@ -46,12 +47,7 @@ namespace UnityEngine
 				if (!c.owner || (c.owner.gameObject.activeInHierarchy && Time.time >= c.wakeTime && !Step(c)))
 					coroutines.Remove(c);
 			Physics.SendTriggers(touching);
-			while (pendingDestroy.Count > 0)
-			{
-				Object o = pendingDestroy[0];
-				pendingDestroy.RemoveAt(0);
-				DestroyNow(o);
-			}
+			DestroyPending();
 			if (pendingScene != null) LoadNow();
 			Input.EndFrame();
 		}
@@ -59,6 +55,17 @@ namespace UnityEngine
 		static IEnumerable<MonoBehaviour> Live()
 		{
 			return components.OfType<MonoBehaviour>().Where(b => b.awoken && b.isActiveAndEnabled).ToArray();
+		}
+
+		// Also at the start of a frame: what the host's input events destroyed between frames goes first.
+		static void DestroyPending()
+		{
+			while (pendingDestroy.Count > 0)
+			{
+				Object o = pendingDestroy[0];
+				pendingDestroy.RemoveAt(0);
+				DestroyNow(o);
+			}
 		}
 
 		internal static bool Step(Coroutine c)
