@@ -33,7 +33,6 @@ namespace UnityEngine
 	public class Rigidbody : Component
 	{
 		public bool useGravity = true;
-		public bool isKinematic;
 	}
 
 	public struct RaycastHit

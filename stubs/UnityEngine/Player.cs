@@ -33,7 +33,6 @@ namespace UnityEngine
 		{
 			DestroyPending();
 			Time.time += Time.deltaTime;
-			Time.frameCount++;
 			MonoBehaviour[] starting;
 			while ((starting = Live().Where(b => !b.started).ToArray()).Length > 0)
 				foreach (MonoBehaviour b in starting)
@@ -218,7 +217,6 @@ namespace UnityEngine
 	{
 		public static float deltaTime = 1f / 60f;
 		public static float time;
-		public static int frameCount;
 	}
 
 	public static class Screen

@@ -52,11 +52,9 @@ namespace UnityEngine
 		public void SetColor(string property, Color value) { properties[property] = value; }
 		public Color GetColor(string property) { return properties.TryGetValue(property, out object v) ? (Color)v : Color.white; }
 		public void SetFloat(string property, float value) { properties[property] = value; }
-		public float GetFloat(string property) { return properties.TryGetValue(property, out object v) ? (float)v : 0; }
 		public void SetInt(string property, int value) { properties[property] = value; }
 		public void EnableKeyword(string keyword) { keywords.Add(keyword); }
 		public void DisableKeyword(string keyword) { keywords.Remove(keyword); }
-		public bool IsKeywordEnabled(string keyword) { return keywords.Contains(keyword); }
 	}
 
 	public class Renderer : Component
@@ -95,7 +93,6 @@ namespace UnityEngine
 		public void SetColors(Color start, Color end) { startColor = start; endColor = end; }
 		public void SetWidth(float start, float end) { startWidth = start; endWidth = end; }
 		public void SetPosition(int index, Vector3 position) { positions[index] = position; }
-		public Vector3 GetPosition(int index) { return positions[index]; }
 		internal override void OnCloned() { base.OnCloned(); positions = (Vector3[])positions.Clone(); }
 	}
 
