@@ -58,12 +58,13 @@ public static class Commands
 		return g;
 	}
 
-	// A UI object gets the pointer; a world object brings the mouse to the screen point of the top of its collider.
+	// A UI object gets the pointer and the mouse; a world object brings the mouse to the screen point of the top of its collider.
 	static void Point(string path)
 	{
 		GameObject g = Find(path);
 		if (g.transform is RectTransform)
 		{
+			Input.SetMousePosition(g.transform.position);
 			EventSystem.PointAt(g);
 			return;
 		}
