@@ -311,7 +311,6 @@ namespace UnityEngine
 
     public struct LayerMask
     {
-        static readonly object s_Lock = new object();
         static readonly Dictionary<string, int> s_Layers = new Dictionary<string, int>
         {
             { "Default", 0 }, { "TransparentFX", 1 }, { "Ignore Raycast", 2 }, { "Water", 4 }, { "UI", 5 }
@@ -325,26 +324,15 @@ namespace UnityEngine
 
         public static int NameToLayer(string layerName)
         {
-            if (string.IsNullOrEmpty(layerName)) return -1;
-            lock (s_Lock)
-            {
-                if (s_Layers.TryGetValue(layerName, out int layer)) return layer;
-                if (s_NextLayer > 31) return -1;
-                s_Layers[layerName] = s_NextLayer;
-                return s_NextLayer++;
-            }
+            if (s_Layers.TryGetValue(layerName, out int layer)) return layer;
+            s_Layers[layerName] = s_NextLayer;
+            return s_NextLayer++;
         }
-
 
         public static int GetMask(params string[] layerNames)
         {
-            if (layerNames == null) throw new ArgumentNullException(nameof(layerNames));
             int mask = 0;
-            foreach (string name in layerNames)
-            {
-                int layer = NameToLayer(name);
-                if (layer != -1) mask |= 1 << layer;
-            }
+            foreach (string name in layerNames) mask |= 1 << NameToLayer(name);
             return mask;
         }
     }

@@ -46,7 +46,7 @@ namespace UnityEngine
 
 	public static class Physics
 	{
-		static IEnumerable<Collider> Colliders()
+		static Collider[] Colliders()
 		{
 			return Player.components.OfType<Collider>().Where(c => c.live).ToArray();
 		}
@@ -83,7 +83,7 @@ namespace UnityEngine
 
 		internal static void SendTriggers(List<Collider[]> touching)
 		{
-			Collider[] all = Colliders().ToArray();
+			Collider[] all = Colliders();
 			List<Collider[]> now = new List<Collider[]>();
 			foreach (Collider a in all)
 			{
