@@ -215,7 +215,7 @@ public static class Scenes
 		editor.redSlider = ColorSlider("SliderRed", canvas, 600, 0.5f, v => editor.OnColorSliderChange(0));
 		editor.greenSlider = ColorSlider("SliderGreen", canvas, 570, 0.5f, v => editor.OnColorSliderChange(1));
 		editor.blueSlider = ColorSlider("SliderBlue", canvas, 540, 0.5f, v => editor.OnColorSliderChange(2));
-		editor.numberTileCount = Number("NumberTileCount", canvas, 480, 5, 0, 99, editor.OnTileCountChange);
+		editor.numberTileCount = Number("NumberTileCount", canvas, 480, 0, 0, 99, editor.OnTileCountChange);
 		editor.numberEditHeight = Number("NumberEditHeight", canvas, 440, 0, 0, 10, editor.UpdateEditingGridHeight);
 		editor.numberMapWidth = Number("NumberMapWidth", canvas, 400, 10, 2, 30, editor.UpdateGridSize);
 		editor.numberMapHeight = Number("NumberMapHeight", canvas, 360, 10, 2, 30, editor.UpdateGridSize);

@@ -31,7 +31,10 @@ public class EditorController : MonoBehaviour
 		{
 			levelMatrix.Initialize(editingGrid.gridWidth, editingGrid.gridHeight);
 		}
-		else levelMatrix.CloneFrom(GameObject.Find("LevelPreserver").GetComponent<LevelPreserver>().preservedLevel, true);
+		else
+		{
+			levelMatrix.CloneFrom(GameObject.Find("LevelPreserver").GetComponent<LevelPreserver>().preservedLevel, true);
+		}
 		ItemSpawner.ApplyMaterialOn(tilePreviewBlock, itemSpawner.displayMaterial, Robot.redColor);
 		CopyColor();
 	}
@@ -101,6 +104,9 @@ public class EditorController : MonoBehaviour
 		var num2 = (int)levelMatrix.levelSize.z;
 		numberMapWidth.Value = num;
 		numberMapHeight.Value = num2;
+		UpdateGridSize();
+		numberTileCount.Value = levelMatrix.tileCount;
+		editorUI.SetColorBars(levelMatrix.tileColor);
 		levelNameLabel.text = levelMatrix.levelName;
 	}
 

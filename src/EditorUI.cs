@@ -35,6 +35,7 @@ public class EditorUI : MonoBehaviour, IUserInterface {
 	}
 
 	void Update() {
+		levelMatrix.UpdateWarningIcons ();
 		if (Input.GetMouseButtonDown (0)) {
 			mouseDownOnUI = IsMouseOverGui ();
 		}
@@ -127,9 +128,6 @@ public class EditorUI : MonoBehaviour, IUserInterface {
 			foreach (TileData tile in levelMatrix.tileDataList) {
 				if (tile.blockId == TileDatabase.portalBlock.tileId) {
 					PortalBlock portal = tile.gameObject.GetComponent<PortalBlock> ();
-					if (portal == null) {
-						continue;
-					}
 					GameObject connector = new GameObject ("Connector" + portal.portalID, typeof(RectTransform), typeof(CanvasRenderer), typeof(Image));
 					connector.transform.SetParent (connectorParent.transform);
 					connector.AddComponent<PortalConnectorHighlight> ().SetEditorUI (this).SetPortal (portal);
@@ -157,7 +155,6 @@ public class EditorUI : MonoBehaviour, IUserInterface {
 			string folder = Path.Combine (Application.persistentDataPath, "Levels");
 			if (!string.IsNullOrEmpty (name)) {
 				levelMatrix.levelName = name;
-				Directory.CreateDirectory (folder);
 			}
 			path = Path.Combine (folder, name + ".lvl");
 		}

@@ -14,9 +14,7 @@ public class NumericUpDown : MonoBehaviour {
 		get { return value; }
 		set {
 			this.value = value;
-			if (label != null) {
-				label.text = value.ToString ();
-			}
+			label.text = value.ToString ();
 		}
 	}
 

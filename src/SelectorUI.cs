@@ -16,7 +16,7 @@ public class SelectorUI : MonoBehaviour {
 		levelList = new List<LevelMatrix> ();
 		string folder = Path.Combine (Application.persistentDataPath, "Levels");
 		Directory.CreateDirectory (folder);
-		string[] files = Directory.GetFiles (folder);
+		string[] files = Directory.GetFiles (folder, "*.lvl");
 		Array.Sort (files, StringComparer.Ordinal);
 		foreach (string file in files) {
 			levelList.Add (ReadLevel (file));

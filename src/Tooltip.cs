@@ -41,5 +41,6 @@ public class Tooltip : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler
 	{
 		mouseOver = false;
 		_delay = 0;
+		Destroy(textObject);
 	}
 }

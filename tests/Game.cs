@@ -41,12 +41,14 @@ public abstract class Game : IDisposable
 	protected static string LevelFile(string name) { return Path.Combine("Levels", name + ".lvl"); }
 
 	// Writes a level file in LevelMatrix.SaveLevel's format; a tile is "id;x,y,z;rotation;r,g,b;data".
-	protected static void WriteLevel(string name, int maxTiles, params string[] tiles)
+	protected static void WriteLevel(string name, int maxTiles, params string[] tiles) { WriteLevel(name, 10, 10, maxTiles, tiles); }
+
+	protected static void WriteLevel(string name, int width, int height, int maxTiles, params string[] tiles)
 	{
 		using (BinaryWriter w = new BinaryWriter(File.Create(LevelFile(name))))
 		{
 			w.Write(new byte[] { 186, 218, 34 });
-			foreach (string line in new[] { "LEVEL_NAME=" + name, "LEVEL_SIZE_X=10", "LEVEL_SIZE_Z=10", "MAX_TILES=" + maxTiles,
+			foreach (string line in new[] { "LEVEL_NAME=" + name, "LEVEL_SIZE_X=" + width, "LEVEL_SIZE_Z=" + height, "MAX_TILES=" + maxTiles,
 				"TILE_COLOR=0.25,0.5,0.75", "LEVEL_DATA_START:" + tiles.Length }.Concat(tiles).Concat(new[] { "LEVEL_DATA_END" }))
 				w.Write(line);
 		}

@@ -22,22 +22,33 @@ public class LevelEditorTests : Game
 
 	static TileData Tile(float x, float y, float z) { return Level.GetTileAt(new Vector3(x, y, z)); }
 
+	static int Cells() { return Find("EditingGrid/Container").transform.Cast<Transform>().Count(t => t.name.StartsWith("[")); }
+
 	static Color Blend(string path) { return Get<MeshRenderer>(path).sharedMaterial.GetColor("_BlendColor"); }
 
 	[Fact]
 	public void OpensThePickedLevelOrAnEmptyOne()
 	{
-		WriteLevel("a", 3, "0;1,0,2;0;0.5,0.5,0.5;null", "7;3,0,3;0;0.5,0.5,0.5;i>1:-1");
+		WriteLevel("a", 8, 6, 3, "0;1,0,2;0;0.5,0.5,0.5;null", "7;3,0,3;0;0.5,0.5,0.5;i>1:-1");
 		Open("a");
-		Assert.NotNull(Find("LevelMatrix/(1.0, 0.0, 2.0)"));
-		Assert.Equal(("a", "10"), (TextOf("Canvas/LevelName"), TextOf("Canvas/NumberMapWidth/Label")));
+		Vector3 cell = Find("EditingGrid/Container/[1;2]").transform.position, block = Find("LevelMatrix/(1.0, 0.0, 2.0)").transform.position;
+		Assert.Equal((cell.x, cell.z), (block.x, block.z));
+		Assert.Equal((48, 8, 6), (Cells(), Get<EditingGrid>("BaseGrid").gridWidth, Get<EditingGrid>("BaseGrid").gridHeight));
+		Assert.Equal(("a", "8", "6", "3"), (TextOf("Canvas/LevelName"), TextOf("Canvas/NumberMapWidth/Label"),
+			TextOf("Canvas/NumberMapHeight/Label"), TextOf("Canvas/NumberTileCount/Label")));
 		Assert.Equal(new Color(0.25f, 0.5f, 0.75f), Get<EditorController>("EditorController").gameTileColor);
+		Run("set Canvas/SliderRed 0.9");
+		Assert.Equal(new Color(0.9f, 0.5f, 0.75f), Level.tileColor);
 		Assert.Single(Find("Canvas/Labels").transform.Cast<Transform>());
 		Assert.Equal(8, Find("ItemSpawner").transform.childCount);
 
+		WriteLevel("b", 12, 14, 3, "0;11,0,13;0;0.5,0.5,0.5;null");
+		Open("b");
+		Assert.Equal((168, 1), (Cells(), Level.tileDataList.Count));
+
 		NewLevel();
 		Assert.Empty(Level.tileDataList);
-		Assert.Equal(new Vector3(10, 50, 10), Level.levelSize);
+		Assert.Equal((new Vector3(10, 50, 10), "0"), (Level.levelSize, TextOf("Canvas/NumberTileCount/Label")));
 	}
 
 	[Fact]
@@ -155,6 +166,19 @@ public class LevelEditorTests : Game
 	}
 
 	[Fact]
+	public void WarningLabelsFollowTheEditsAndTheCamera()
+	{
+		NewLevel();
+		Run("click Canvas/ButtonTile7", "click EditingGrid/Container/[2;2]");
+		Assert.Single(Find("Canvas/Labels").transform.Cast<Transform>());
+		Run("point EditingGrid/Container/[5;5]", "down 1", "axis Mouse X 5", "frames 3", "up 1", "axis Mouse X 0", "frames 1");
+		Vector2 screen = Camera.main.WorldToScreenPoint(Tile(2, 0, 2).gameObject.transform.position);
+		Assert.Equal(screen, Find("Canvas/Labels").transform.Cast<Transform>().Single().GetComponent<RectTransform>().anchoredPosition);
+		Run("click Canvas/ButtonEraser", "click EditingGrid/Container/[2;2]");
+		Assert.Empty(Find("Canvas/Labels").transform.Cast<Transform>());
+	}
+
+	[Fact]
 	public void AToolButtonShowsItsTooltipAfterItsDelay()
 	{
 		NewLevel();
@@ -162,6 +186,8 @@ public class LevelEditorTests : Game
 		Assert.Equal(0, Find("Canvas/ButtonEraser").transform.childCount);
 		Run("frames 1");
 		Assert.Equal("Eraser", Find("Canvas/ButtonEraser").transform.GetChild(0).GetComponent<Text>().text);
+		Run("point Canvas/LevelName", "frames 1");
+		Assert.Equal(0, Find("Canvas/ButtonEraser").transform.childCount);
 	}
 
 	[Fact]
@@ -176,7 +202,7 @@ public class LevelEditorTests : Game
 
 		Start(true);
 		LevelMatrix read = SelectorUI.levelList.Single();
-		Assert.Equal(("first", new Vector3(10, 50, 10), 6), (read.levelName, read.levelSize, read.tileCount));
+		Assert.Equal(("first", new Vector3(10, 50, 10), 1), (read.levelName, read.levelSize, read.tileCount));
 		Assert.Equal(new Color(0.25f, 0.5f, 0.5f), read.tileColor);
 		TileData tile = read.tileDataList.Single();
 		Assert.Equal((0, new Vector3(2, 0, 3)), (tile.blockId, tile.position));

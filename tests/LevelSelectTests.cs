@@ -33,6 +33,15 @@ public class LevelSelectTests : Game
 	}
 
 	[Fact]
+	public void ListsOnlyTheLevelFiles()
+	{
+		WriteLevels("a", "b");
+		File.WriteAllText(Path.Combine("Levels", "notes.txt"), "abc");
+		Start(true);
+		Assert.Equal(new[] { "panel_a", "panel_b", "panel_addlevel" }, Find("Panels/Page0").transform.Cast<Transform>().Select(t => t.name));
+	}
+
+	[Fact]
 	public void NextAndPreviousTurnThePages()
 	{
 		WriteLevels("a", "b", "c", "d", "e", "f", "g");
