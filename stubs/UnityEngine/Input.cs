@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum KeyCode { None, Space, Escape, Return, R, LeftShift, LeftControl }
+	public enum KeyCode { Space }
 
 	public static class Input
 	{
@@ -31,18 +31,9 @@ namespace UnityEngine
 
 		internal static void EndFrame() { down.Clear(); up.Clear(); }
 
-		static string Name(KeyCode key)
-		{
-			switch (key)
-			{
-				case KeyCode.LeftShift: return "left shift";
-				case KeyCode.LeftControl: return "left ctrl";
-				default: return key.ToString().ToLowerInvariant();
-			}
-		}
+		static string Name(KeyCode key) { return key.ToString().ToLowerInvariant(); }
 
 		public static bool GetKey(string name) { return held.Contains(name); }
-		public static bool GetKey(KeyCode key) { return GetKey(Name(key)); }
 		public static bool GetKeyDown(string name) { return down.Contains(name); }
 		public static bool GetKeyDown(KeyCode key) { return GetKeyDown(Name(key)); }
 		public static bool GetKeyUp(string name) { return up.Contains(name); }

@@ -6,15 +6,13 @@ namespace UnityEngine
 {
 	public class Collider : Component
 	{
-		public bool enabled = true;
 		public bool isTrigger;
 		public virtual Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
-		internal bool live { get { return enabled && !destroyed && !gameObject.isAsset && gameObject.activeInHierarchy; } }
+		internal bool live { get { return !destroyed && !gameObject.isAsset && gameObject.activeInHierarchy; } }
 	}
 
 	public class BoxCollider : Collider
 	{
-		public Vector3 center = Vector3.zero;
 		public Vector3 size = Vector3.one;
 
 		public override Bounds bounds
@@ -22,9 +20,9 @@ namespace UnityEngine
 			get
 			{
 				Vector3 h = size * 0.5f;
-				Bounds b = new Bounds(transform.TransformPoint(center), Vector3.zero);
+				Bounds b = new Bounds(transform.position, Vector3.zero);
 				for (int i = 0; i < 8; i++)
-					b.Encapsulate(transform.TransformPoint(center + new Vector3((i & 1) == 0 ? -h.x : h.x, (i & 2) == 0 ? -h.y : h.y, (i & 4) == 0 ? -h.z : h.z)));
+					b.Encapsulate(transform.TransformPoint(new Vector3((i & 1) == 0 ? -h.x : h.x, (i & 2) == 0 ? -h.y : h.y, (i & 4) == 0 ? -h.z : h.z)));
 				return b;
 			}
 		}
@@ -39,7 +37,6 @@ namespace UnityEngine
 	{
 		public Collider collider { get; internal set; }
 		public Transform transform { get { return collider == null ? null : collider.transform; } }
-		public Vector3 point { get; internal set; }
 		public Vector3 normal { get; internal set; }
 		public float distance { get; internal set; }
 	}
@@ -75,7 +72,7 @@ namespace UnityEngine
 				if (miss || axis < 0 || enter < 0 || enter > maxDistance || (found && enter >= hitInfo.distance)) continue;
 				Vector3 normal = Vector3.zero;
 				normal[axis] = ray.direction[axis] > 0 ? -1 : 1;
-				hitInfo = new RaycastHit { collider = c, point = ray.GetPoint(enter), normal = normal, distance = enter };
+				hitInfo = new RaycastHit { collider = c, normal = normal, distance = enter };
 				found = true;
 			}
 			return found;

@@ -106,11 +106,6 @@ namespace UnityEngine
 		internal static void DestroyNow(Object o)
 		{
 			if (!o) return;
-			if (o is Transform t)
-			{
-				Debug.LogError("Can't destroy Transform component of '" + t.name + "'.");
-				return;
-			}
 			if (o is Component c)
 			{
 				c.gameObject.components.Remove(c);
@@ -242,7 +237,6 @@ namespace UnityEngine
 	{
 		static readonly Dictionary<string, int> ints = new Dictionary<string, int>();
 		public static void SetInt(string key, int value) { ints[key] = value; }
-		public static int GetInt(string key, int defaultValue = 0) { return ints.TryGetValue(key, out int v) ? v : defaultValue; }
 	}
 
 	public static class Resources

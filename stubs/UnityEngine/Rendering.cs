@@ -59,7 +59,6 @@ namespace UnityEngine
 
 	public class Renderer : Component
 	{
-		public bool enabled = true;
 		public int sortingOrder;
 		public Material sharedMaterial;
 		bool ownsMaterial;
@@ -86,14 +85,10 @@ namespace UnityEngine
 	public class LineRenderer : Renderer
 	{
 		public bool useWorldSpace = true;
-		public Color startColor = Color.white, endColor = Color.white;
-		public float startWidth = 1, endWidth = 1;
-		Vector3[] positions = new Vector3[2];
 
-		public void SetColors(Color start, Color end) { startColor = start; endColor = end; }
-		public void SetWidth(float start, float end) { startWidth = start; endWidth = end; }
-		public void SetPosition(int index, Vector3 position) { positions[index] = position; }
-		internal override void OnCloned() { base.OnCloned(); positions = (Vector3[])positions.Clone(); }
+		public void SetColors(Color start, Color end) { }
+		public void SetWidth(float start, float end) { }
+		public void SetPosition(int index, Vector3 position) { }
 	}
 
 	public enum LightType { Spot, Directional, Point, Area }
