@@ -62,7 +62,7 @@ public class SelectorUI : MonoBehaviour {
 	}
 
 	static Color ParseColor(string text) {
-		string[] rgb = text.Split (',');
-		return new Color (ParseFloat (rgb[0]), ParseFloat (rgb[1]), ParseFloat (rgb[2]));
+		Vector3 rgb = text.FromString<Vector3> (',');
+		return new Color (rgb.x, rgb.y, rgb.z);
 	}
 }

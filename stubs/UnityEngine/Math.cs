@@ -284,7 +284,6 @@ namespace UnityEngine
 
         public float width { get => m_Width; }
         public float height { get => m_Height; }
-
     }
 
     public struct LayerMask

@@ -235,8 +235,7 @@ namespace UnityEngine
 
 	public static class PlayerPrefs
 	{
-		static readonly Dictionary<string, int> ints = new Dictionary<string, int>();
-		public static void SetInt(string key, int value) { ints[key] = value; }
+		public static void SetInt(string key, int value) { }
 	}
 
 	public static class Resources
