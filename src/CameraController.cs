@@ -56,7 +56,7 @@ public class CameraController : MonoBehaviour
 			}
 		}
 		var num2 = (Input.GetKey("left shift") ? 0 : 1) * (Input.GetKey("left ctrl") ? 0 : 1);
-		var axis = Input.GetAxis("Mouse ScrollWheel");
+		var axis = Input.GetAxis("Mouse ScrollWheel") * num2;
 		zoomDist += axis;
 		if (zoomDist > minZoom && zoomDist < maxZoom)
 		{

@@ -345,7 +345,7 @@ public class EditingGrid : MonoBehaviour
 				var vector = new Vector3(gridWidth / 2 - 0.5f, -0.5f, gridHeight / 2 - 0.5f);
 				ClearSelection();
 				var vector2 = new Vector3(Mathf.Min(selectionStartPos.x, selectionEndPos.x), Mathf.Min(selectionStartPos.y, selectionEndPos.y), Mathf.Min(selectionStartPos.z, selectionEndPos.z));
-				var vector3 = new Vector3(Mathf.Max(selectionStartPos.x, selectionEndPos.x), Mathf.Max(editorObject.editGridHeight, editorObject.editGridHeight), Mathf.Max(selectionStartPos.z, selectionEndPos.z));
+				var vector3 = new Vector3(Mathf.Max(selectionStartPos.x, selectionEndPos.x), Mathf.Max(selectionStartPos.y, selectionEndPos.y), Mathf.Max(selectionStartPos.z, selectionEndPos.z));
 				if (hoverPoint.x != -1f && hoverPoint.y != -1f && selectedTilePrefab != null)
 				{
 					for (var i = vector2.x; i <= vector3.x; i++)
@@ -387,6 +387,7 @@ public class EditingGrid : MonoBehaviour
 			if (selectionStage == 0)
 			{
 				selectionStartPos = new Vector3(hoverPoint.x, editorObject.editGridHeight, hoverPoint.y);
+				lastSelectionEndPos = new Vector3(-1f, -1f, -1f);
 				selectionStage++;
 				return;
 			}

@@ -44,7 +44,7 @@ public class LevelMatrix : MonoBehaviour {
 		foreach (TileData data in src.tileDataList) {
 			if (!data.blockData.Equals ("null")) {
 				this.SetBlock (data.position, data.color, data.blockId, data.rotation, string.Empty, 
-				     data.blockData.Equals("r") ? TileDatabase.BlockTypes.RED : TileDatabase.BlockTypes.BLUE, data.blockData);
+				     data.blockData.Equals("r") ? TileDatabase.BlockTypes.RED : (data.blockData.Equals("b") ? TileDatabase.BlockTypes.BLUE : TileDatabase.BlockTypes.NORMAL), data.blockData);
 			} else {
 				this.SetBlock (data.position, data.color, data.blockId, data.rotation, string.Empty, data.blockData);
 			}
@@ -351,7 +351,7 @@ public class LevelMatrix : MonoBehaviour {
 		int value = 0;
 		foreach (TileData data in tileDataList) {
 			if (data.blockId.Equals (TileDatabase.portalBlock.tileId)) {
-				++value;
+				value = Math.Max (value, data.gameObject.GetComponent<PortalBlock> ().portalID);
 			}
 		}
 		return value + 1;

@@ -14,7 +14,7 @@ public class Robot : MonoBehaviour {
         LEFT = 1,
         FOREWARDS = 2,
         BACKWARDS = 3,
-        DOWN = 1
+        DOWN = 4
     }
 
 	//Robot Variables
@@ -205,7 +205,9 @@ public class Robot : MonoBehaviour {
 						rotation += turnDirection * rotDelta;
 					}
 	
-					if (rotation > targetRotation - 2 && rotation < targetRotation + 2) {
+					if ((targetRotation - rotation) * turnDirection < 2) {
+						rotDelta -= (rotation - targetRotation) * turnDirection;
+						rotation = targetRotation;
 						isTurning = false;
 						turnTicks = 0;
 					}
@@ -450,7 +452,7 @@ public class Robot : MonoBehaviour {
 			posiorNeg = gameObject.transform.right * -1;
 		} if(dir == Direction.UP) {
 			posiorNeg = gameObject.transform.up;
-		} if(dir == Direction.LEFT) {
+		} if(dir == Direction.DOWN) {
 			posiorNeg = gameObject.transform.up * -1;
 		}
 		return (gameObject.transform.localPosition + offset + posiorNeg).Round();

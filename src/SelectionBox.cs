@@ -73,7 +73,7 @@ public class SelectionBox : MonoBehaviour {
 			return;
 		}
 		cLine.transform.parent = transform;
-		cLine.transform.position = start;
+		cLine.transform.localPosition = Vector3.zero;
 		cLine.AddComponent<LineRenderer>();
 		LineRenderer lR = cLine.GetComponent<LineRenderer>();
 		lR.material = new Material(lineMaterial);

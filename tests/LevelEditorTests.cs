@@ -42,9 +42,10 @@ public class LevelEditorTests : Game
 		Assert.Single(Find("Canvas/Labels").transform.Cast<Transform>());
 		Assert.Equal(8, Find("ItemSpawner").transform.childCount);
 
-		WriteLevel("b", 12, 14, 3, "0;11,0,13;0;0.5,0.5,0.5;null");
+		WriteLevel("b", 12, 14, 3, "0;11,0,13;0;0.5,0.5,0.5;null", "0;0,0,0;0;0.5,0.5,0.5;PlacedBlock");
 		Open("b");
-		Assert.Equal((168, 1), (Cells(), Level.tileDataList.Count));
+		Assert.Equal((168, 2), (Cells(), Level.tileDataList.Count));
+		Assert.Equal("PlacedBlock", Tile(0, 0, 0).blockData);
 
 		NewLevel();
 		Assert.Empty(Level.tileDataList);
@@ -75,6 +76,11 @@ public class LevelEditorTests : Game
 		Run("click EditingGrid/Container/[1;1]", "click EditingGrid/Container/[3;2]");
 		Assert.Equal(6, Level.tileDataList.Count);
 		Assert.NotNull(Tile(3, 0, 2));
+		GameObject box = Object.Instantiate(Get<EditingGrid>("EditingGrid").selectionBoxModel);
+		box.transform.position = new Vector3(2, 0, 3);
+		Run("frames 1");
+		Assert.NotEmpty(box.transform.Cast<Transform>());
+		Assert.All(box.transform.Cast<Transform>(), line => Assert.Equal(box.transform.position, line.position));
 		Run("click Canvas/ButtonEraser", "click EditingGrid/Container/[1;1]", "click EditingGrid/Container/[2;2]");
 		Assert.Equal(new[] { new Vector3(3, 0, 1), new Vector3(3, 0, 2) }, Level.tileDataList.Select(t => t.position).OrderBy(p => p.z));
 	}
@@ -138,6 +144,10 @@ public class LevelEditorTests : Game
 		float distance = camera.position.magnitude;
 		Run("axis Mouse ScrollWheel 0.1", "frames 1", "axis Mouse ScrollWheel 0");
 		Assert.True(camera.position.magnitude < distance);
+		Run("keydown left shift", "axis Mouse ScrollWheel -0.3", "frames 6", "keyup left shift", "frames 1", "axis Mouse ScrollWheel 0");
+		distance = camera.position.magnitude;
+		Run("axis Mouse ScrollWheel -0.3", "frames 1", "axis Mouse ScrollWheel 0");
+		Assert.True(camera.position.magnitude > distance);
 
 		Vector3 before = camera.position;
 		Run("click Canvas/ButtonPortalEdit", "point EditingGrid/Container/[5;5]", "axis Mouse ScrollWheel 0.1", "frames 1", "axis Mouse ScrollWheel 0");
@@ -163,6 +173,8 @@ public class LevelEditorTests : Game
 		Assert.Empty(Find("Canvas/Labels").transform.Cast<Transform>());
 		Run("set Canvas/InputLevelName p", "click Canvas/ButtonSave");
 		Assert.Contains("i>" + inlet.portalID + ":" + outlet.portalID, File.ReadAllText(LevelFile("p")));
+		Run("click Canvas/ButtonEraser", "click EditingGrid/Container/[2;2]", "click Canvas/ButtonTile7", "click EditingGrid/Container/[4;4]");
+		Assert.NotEqual(outlet.portalID, Tile(4, 0, 4).gameObject.GetComponent<PortalBlock>().portalID);
 	}
 
 	[Fact]

@@ -165,6 +165,17 @@ public class LevelPlayerTests : Game
 	}
 
 	[Fact]
+	public void ATurnThatOvershootsInALongFrameStillEnds()
+	{
+		Level("long", 0, "5;1,1,3;3;1,1,1;r", "0;4,1,3;0;1,1,1;null");
+		Play("long");
+		Time.deltaTime = 0.11f;
+		try { Run("frames 45"); }
+		finally { Time.deltaTime = 1f / 60f; }
+		Assert.Equal(Vector3.back.ToString(), Facing(0));
+	}
+
+	[Fact]
 	public void ARobotTurnsToTheOnlyFreeSide()
 	{
 		Level("sides", 0, "5;1,1,2;3;1,1,1;r", "0;4,1,2;0;1,1,1;null", "0;3,1,1;0;1,1,1;null", "5;1,1,7;3;1,1,1;b", "0;6,1,7;0;1,1,1;null", "0;5,1,8;0;1,1,1;null");
