@@ -144,7 +144,7 @@ public class LevelEditorTests : Game
 		float distance = camera.position.magnitude;
 		Run("axis Mouse ScrollWheel 0.1", "frames 1", "axis Mouse ScrollWheel 0");
 		Assert.True(camera.position.magnitude < distance);
-		Run("keydown left shift", "axis Mouse ScrollWheel -0.3", "frames 6", "keyup left shift", "frames 1", "axis Mouse ScrollWheel 0");
+		Run("keydown left shift", "axis Mouse ScrollWheel -0.3", "frames 6", "keyup left shift", "axis Mouse ScrollWheel 0");
 		distance = camera.position.magnitude;
 		Run("axis Mouse ScrollWheel -0.3", "frames 1", "axis Mouse ScrollWheel 0");
 		Assert.True(camera.position.magnitude > distance);
