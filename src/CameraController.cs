@@ -13,7 +13,7 @@ public class CameraController : MonoBehaviour
 	public EditorUI editorUI;
 	private Vector3 centerPoint;
 	private Vector3 lastPosition;
-	private float lastF;
+	private float lastHeight;
 	private bool isMouseDown;
 	private float zoomDist;
 	private float xAngle;
@@ -25,7 +25,7 @@ public class CameraController : MonoBehaviour
 	{
 		centerPoint = targetObject.transform.position;
 		lastPosition = transform.position;
-		lastF = 0f;
+		lastHeight = 0f;
 		transform.LookAt(centerPoint);
 	}
 
@@ -43,24 +43,24 @@ public class CameraController : MonoBehaviour
 		}
 		if (Input.GetMouseButton(1) && isMouseDown)
 		{
-			var num = Input.GetAxis("Mouse Y");
+			var mouseY = Input.GetAxis("Mouse Y");
 			transform.RotateAround(centerPoint, Vector3.up, Input.GetAxis("Mouse X") * rotateSenibility);
-			xAngle += num;
+			xAngle += mouseY;
 			if (xAngle > -33f && xAngle < 33f)
 			{
-				transform.RotateAround(centerPoint, transform.TransformDirection(Vector3.left), num * rotateSenibility);
+				transform.RotateAround(centerPoint, transform.TransformDirection(Vector3.left), mouseY * rotateSenibility);
 			}
 			else
 			{
-				xAngle -= num;
+				xAngle -= mouseY;
 			}
 		}
-		var num2 = (Input.GetKey("left shift") ? 0 : 1) * (Input.GetKey("left ctrl") ? 0 : 1);
-		var axis = Input.GetAxis("Mouse ScrollWheel") * num2;
+		var zoomFactor = (Input.GetKey("left shift") ? 0 : 1) * (Input.GetKey("left ctrl") ? 0 : 1);
+		var axis = Input.GetAxis("Mouse ScrollWheel") * zoomFactor;
 		zoomDist += axis;
 		if (zoomDist > minZoom && zoomDist < maxZoom)
 		{
-			transform.position += transform.forward * axis * num2 * zoomSmooth;
+			transform.position += transform.forward * axis * zoomFactor * zoomSmooth;
 			hasMoved = !lastPosition.Equals(new Vector3(transform.position.x, lastPosition.y, transform.position.z));
 			lastPosition = new Vector3(transform.position.x, lastPosition.y, transform.position.z);
 		}
@@ -70,12 +70,12 @@ public class CameraController : MonoBehaviour
 		}
 	}
 
-	public void SetHeight(float f)
+	public void SetHeight(float height)
 	{
-		var num = (int)(f - lastF);
-		transform.position = new Vector3(transform.position.x, transform.position.y + num, transform.position.z);
+		var heightChange = (int)(height - lastHeight);
+		transform.position = new Vector3(transform.position.x, transform.position.y + heightChange, transform.position.z);
 		centerPoint = targetObject.position;
 		transform.LookAt(centerPoint);
-		lastF = f;
+		lastHeight = height;
 	}
 }

@@ -41,21 +41,21 @@ public class EditorController : MonoBehaviour
 
 	public void UpdateEditingGridHeight()
 	{
-		var num = numberEditHeight.Value;
-		editingGrid.transform.position += Vector3.up * (num - editGridHeight);
-		editGridHeight = num;
-		var f = (num != 0) ? Mathf.Min(1f / num, 1f) : 0f;
-		baseGrid.UpdateLineColor(new Color(0.1f, 0.1f, 0.1f, f));
-		worldCameraObject.SetHeight(num);
+		var height = numberEditHeight.Value;
+		editingGrid.transform.position += Vector3.up * (height - editGridHeight);
+		editGridHeight = height;
+		var alpha = (height != 0) ? Mathf.Min(1f / height, 1f) : 0f;
+		baseGrid.UpdateLineColor(new Color(0.1f, 0.1f, 0.1f, alpha));
+		worldCameraObject.SetHeight(height);
 	}
 
 	public void UpdateGridSize()
 	{
-		var value = numberMapWidth.Value;
-		var value2 = numberMapHeight.Value;
-		editingGrid.SetSize(value, value2, true);
-		baseGrid.SetSize(value, value2, false);
-		levelMatrix.UpdateSize(value, value2);
+		var width = numberMapWidth.Value;
+		var height = numberMapHeight.Value;
+		editingGrid.SetSize(width, height, true);
+		baseGrid.SetSize(width, height, false);
+		levelMatrix.UpdateSize(width, height);
 	}
 
 	public void AddEditorGridHeight(int amount)
@@ -69,11 +69,11 @@ public class EditorController : MonoBehaviour
 
 	public void OnColorSliderChange(int slider)
 	{
-		var value = redSlider.value;
-		var value2 = greenSlider.value;
-		var value3 = blueSlider.value;
-		var num = (slider == 0) ? value : ((slider == 1) ? value2 : value3);
-		levelMatrix.tileColor = Input.GetKey("left shift") ? new Color(num, num, num) : new Color(value, value2, value3);
+		var red = redSlider.value;
+		var green = greenSlider.value;
+		var blue = blueSlider.value;
+		var sliderValue = (slider == 0) ? red : ((slider == 1) ? green : blue);
+		levelMatrix.tileColor = Input.GetKey("left shift") ? new Color(sliderValue, sliderValue, sliderValue) : new Color(red, green, blue);
 		if (Input.GetKey("left shift"))
 		{
 			editorUI.SetColorBars(levelMatrix.tileColor);
@@ -89,10 +89,9 @@ public class EditorController : MonoBehaviour
 
 	public void OnClick(Vector3 pos)
 	{
-		var rotation = editingGrid.rotation;
 		if (editingGrid.selectionStage == -1)
 		{
-			levelMatrix.SetBlock(pos, levelMatrix.tileColor, editingGrid.selectedTilePrefab, rotation, editorUI.currentType, "null");
+			levelMatrix.SetBlock(pos, levelMatrix.tileColor, editingGrid.selectedTilePrefab, editingGrid.rotation, editorUI.currentType, "null");
 			return;
 		}
 		editingGrid.OnSelectionClick();
@@ -100,10 +99,8 @@ public class EditorController : MonoBehaviour
 
 	public void UpdateGuiOnLevelLoad()
 	{
-		var num = (int)levelMatrix.levelSize.x;
-		var num2 = (int)levelMatrix.levelSize.z;
-		numberMapWidth.Value = num;
-		numberMapHeight.Value = num2;
+		numberMapWidth.Value = (int)levelMatrix.levelSize.x;
+		numberMapHeight.Value = (int)levelMatrix.levelSize.z;
 		UpdateGridSize();
 		numberTileCount.Value = levelMatrix.tileCount;
 		editorUI.SetColorBars(levelMatrix.tileColor);
