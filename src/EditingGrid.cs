@@ -52,14 +52,14 @@ public class EditingGrid : MonoBehaviour
 
 	private void OnDrawGizmos()
 	{
-		var vector = transform.position + new Vector3(-gridWidth / 2, 0f, -gridHeight / 2);
+		var origin = transform.position + new Vector3(-gridWidth / 2, 0f, -gridHeight / 2);
 		for (var i = 0; i < gridWidth + 1; i++)
 		{
-			Gizmos.DrawLine(new Vector3(i * cellSize, 0f, 0f) + vector, new Vector3(i * cellSize, 0f, gridHeight * cellSize) + vector);
+			Gizmos.DrawLine(new Vector3(i * cellSize, 0f, 0f) + origin, new Vector3(i * cellSize, 0f, gridHeight * cellSize) + origin);
 		}
 		for (var j = 0; j < gridHeight + 1; j++)
 		{
-			Gizmos.DrawLine(new Vector3(0f, 0f, j * cellSize) + vector, new Vector3(gridWidth * cellSize, 0f, j * cellSize) + vector);
+			Gizmos.DrawLine(new Vector3(0f, 0f, j * cellSize) + origin, new Vector3(gridWidth * cellSize, 0f, j * cellSize) + origin);
 		}
 	}
 
@@ -67,14 +67,14 @@ public class EditingGrid : MonoBehaviour
 	{
 		if (colorPickerMode && Input.GetMouseButtonDown(0))
 		{
-			var hitInfo = new RaycastHit();
+			RaycastHit hitInfo;
 			var ray = Camera.main.ScreenPointToRay(Input.mousePosition);
 			if (Physics.Raycast(ray, out hitInfo, 1000f, blockHitMask))
 			{
 				if (hitInfo.collider.name.StartsWith("("))
 				{
-					var vector = default(Vector3).FromString(hitInfo.collider.name.Substring(1, hitInfo.collider.name.Length - 2), ',');
-					var color = levelMatrix.GetTileAt(vector).color;
+					var tilePosition = default(Vector3).FromString(hitInfo.collider.name.Substring(1, hitInfo.collider.name.Length - 2), ',');
+					var color = levelMatrix.GetTileAt(tilePosition).color;
 					editorUI.SetColorBars(color);
 					colorPickerMode = false;
 					editorUI.buttonColorPicker.OnToggle();
@@ -111,24 +111,24 @@ public class EditingGrid : MonoBehaviour
 
 	private void DrawGrid(bool planes)
 	{
-		var vector = new Vector3(gridWidth / 2, 0f, gridHeight / 2) * -0.5f;
+		var offset = new Vector3(gridWidth / 2, 0f, gridHeight / 2) * -0.5f;
 		ClearChildren();
 		for (var i = 0; i < gridWidth + 1; i++)
 		{
-			AddLine(new Vector3(i * cellSize / 2f, 0f, 0f) + vector, new Vector3(i * cellSize / 2f, 0f, gridHeight * cellSize) + vector, mainColor, mainColor, lineWidth, false);
+			AddLine(new Vector3(i * cellSize / 2f, 0f, 0f) + offset, new Vector3(i * cellSize / 2f, 0f, gridHeight * cellSize) + offset, mainColor, mainColor, lineWidth, false);
 			if (useSmoothEdges)
 			{
-				AddLine(new Vector3(i * cellSize / 2f, 0f, 0f) + vector, new Vector3(i * cellSize / 2f, 0f, -cellSize) + vector, mainColor, fadeColor, lineWidth, true);
-				AddLine(new Vector3(i * cellSize / 2f, 0f, gridHeight * cellSize / 2f) + vector, new Vector3(i * cellSize / 2f, 0f, gridHeight * cellSize / 2f + cellSize) + vector, mainColor, fadeColor, lineWidth, true);
+				AddLine(new Vector3(i * cellSize / 2f, 0f, 0f) + offset, new Vector3(i * cellSize / 2f, 0f, -cellSize) + offset, mainColor, fadeColor, lineWidth, true);
+				AddLine(new Vector3(i * cellSize / 2f, 0f, gridHeight * cellSize / 2f) + offset, new Vector3(i * cellSize / 2f, 0f, gridHeight * cellSize / 2f + cellSize) + offset, mainColor, fadeColor, lineWidth, true);
 			}
 		}
 		for (var j = 0; j < gridHeight + 1; j++)
 		{
-			AddLine(new Vector3(0f, 0f, j * cellSize / 2f) + vector, new Vector3(gridWidth * cellSize, 0f, j * cellSize / 2f) + vector, mainColor, mainColor, lineWidth, false);
+			AddLine(new Vector3(0f, 0f, j * cellSize / 2f) + offset, new Vector3(gridWidth * cellSize, 0f, j * cellSize / 2f) + offset, mainColor, mainColor, lineWidth, false);
 			if (useSmoothEdges)
 			{
-				AddLine(new Vector3(0f, 0f, j * cellSize / 2f) + vector, new Vector3(-cellSize, 0f, j * cellSize / 2f) + vector, mainColor, fadeColor, lineWidth, true);
-				AddLine(new Vector3(gridWidth * cellSize / 2f, 0f, j * cellSize / 2f) + vector, new Vector3(gridWidth * cellSize / 2f + cellSize, 0f, j * cellSize / 2f) + vector, mainColor, fadeColor, lineWidth, true);
+				AddLine(new Vector3(0f, 0f, j * cellSize / 2f) + offset, new Vector3(-cellSize, 0f, j * cellSize / 2f) + offset, mainColor, fadeColor, lineWidth, true);
+				AddLine(new Vector3(gridWidth * cellSize / 2f, 0f, j * cellSize / 2f) + offset, new Vector3(gridWidth * cellSize / 2f + cellSize, 0f, j * cellSize / 2f) + offset, mainColor, fadeColor, lineWidth, true);
 			}
 		}
 		if (impactPlanes)
@@ -137,14 +137,14 @@ public class EditingGrid : MonoBehaviour
 			{
 				for (var l = 0; l < gridHeight; l++)
 				{
-					var gameObject = GameObject.CreatePrimitive(PrimitiveType.Plane);
-					gameObject.name = "[" + k + ";" + l + "]";
-					gameObject.tag = "ImpactPlane";
-					gameObject.transform.SetParent(container.transform);
-					gameObject.transform.localScale = new Vector3(0.1f, 0.1f, 0.1f);
-					gameObject.transform.localPosition = new Vector3(k, 0f, l) + vector * 2f + new Vector3(0.5f, 0f, 0.5f);
-					gameObject.GetComponent<MeshRenderer>().material = planeNormalMaterial;
-					gameObject.layer = LayerMask.NameToLayer("LayerPlane");
+					var plane = GameObject.CreatePrimitive(PrimitiveType.Plane);
+					plane.name = "[" + k + ";" + l + "]";
+					plane.tag = "ImpactPlane";
+					plane.transform.SetParent(container.transform);
+					plane.transform.localScale = new Vector3(0.1f, 0.1f, 0.1f);
+					plane.transform.localPosition = new Vector3(k, 0f, l) + offset * 2f + new Vector3(0.5f, 0f, 0.5f);
+					plane.GetComponent<MeshRenderer>().material = planeNormalMaterial;
+					plane.layer = LayerMask.NameToLayer("LayerPlane");
 				}
 			}
 		}
@@ -152,25 +152,25 @@ public class EditingGrid : MonoBehaviour
 
 	private void AddLine(Vector3 start, Vector3 end, Color startc, Color endc, float width, bool isFadeLine)
 	{
-		var gameObject = new GameObject();
-		gameObject.name = start.ToString() + "." + end.ToString();
-		gameObject.tag = "GridLine" + (isFadeLine ? "1" : string.Empty);
-		if (container.transform.Find(gameObject.name))
+		var line = new GameObject();
+		line.name = start.ToString() + "." + end.ToString();
+		line.tag = "GridLine" + (isFadeLine ? "1" : string.Empty);
+		if (container.transform.Find(line.name))
 		{
-			DestroyImmediate(gameObject);
+			DestroyImmediate(line);
 			return;
 		}
-		gameObject.transform.parent = container.transform;
-		gameObject.transform.localPosition = start;
-		gameObject.AddComponent<LineRenderer>();
-		var component = gameObject.GetComponent<LineRenderer>();
-		component.sortingOrder = -1;
-		component.material = new Material(lineMaterial);
-		component.useWorldSpace = false;
-		component.SetColors(startc, endc);
-		component.SetWidth(width, width);
-		component.SetPosition(0, start);
-		component.SetPosition(1, end);
+		line.transform.parent = container.transform;
+		line.transform.localPosition = start;
+		line.AddComponent<LineRenderer>();
+		var lineRenderer = line.GetComponent<LineRenderer>();
+		lineRenderer.sortingOrder = -1;
+		lineRenderer.material = new Material(lineMaterial);
+		lineRenderer.useWorldSpace = false;
+		lineRenderer.SetColors(startc, endc);
+		lineRenderer.SetWidth(width, width);
+		lineRenderer.SetPosition(0, start);
+		lineRenderer.SetPosition(1, end);
 	}
 
 	private void ClearChildren()
@@ -214,7 +214,7 @@ public class EditingGrid : MonoBehaviour
 		DrawGrid(impactPlanes);
 		if (levelMatrix && updateLevel)
 		{
-			levelMatrix.GetComponent<LevelMatrix>().UpdateSize(newWidth, newHeight);
+			levelMatrix.UpdateSize(newWidth, newHeight);
 		}
 	}
 
@@ -238,16 +238,14 @@ public class EditingGrid : MonoBehaviour
 	{
 		if (impactPlanes)
 		{
-			var hitInfo = new RaycastHit();
+			RaycastHit hitInfo;
 			var ray = Camera.main.ScreenPointToRay(Input.mousePosition);
 			if (Physics.Raycast(ray, out hitInfo, 1000f, mouseRaycastMask))
 			{
-				if (hitInfo.collider.tag.Equals("ImpactPlane") && !editorUI.GetComponent<EditorUI>().IsMouseOverGui())
+				if (hitInfo.collider.tag.Equals("ImpactPlane") && !editorUI.IsMouseOverGui())
 				{
-					var num = int.Parse(hitInfo.collider.name.Substring(1, hitInfo.collider.name.Length - 2).Split(';')[0]);
-					var num2 = int.Parse(hitInfo.collider.name.Substring(1, hitInfo.collider.name.Length - 2).Split(';')[1]);
-					hoverPoint.x = num;
-					hoverPoint.y = num2;
+					hoverPoint.x = int.Parse(hitInfo.collider.name.Substring(1, hitInfo.collider.name.Length - 2).Split(';')[0]);
+					hoverPoint.y = int.Parse(hitInfo.collider.name.Substring(1, hitInfo.collider.name.Length - 2).Split(';')[1]);
 				}
 				else
 				{
@@ -270,9 +268,9 @@ public class EditingGrid : MonoBehaviour
 				if (container.transform.GetChild(i).tag.Equals("ImpactPlane"))
 				{
 					var child = container.transform.GetChild(i);
-					var num = int.Parse(child.name.Substring(1, child.name.Length - 2).Split(';')[0]);
-					var num2 = int.Parse(child.name.Substring(1, child.name.Length - 2).Split(';')[1]);
-					if (num == hoverPoint.x && num2 == hoverPoint.y)
+					var cellX = int.Parse(child.name.Substring(1, child.name.Length - 2).Split(';')[0]);
+					var cellZ = int.Parse(child.name.Substring(1, child.name.Length - 2).Split(';')[1]);
+					if (cellX == hoverPoint.x && cellZ == hoverPoint.y)
 					{
 						child.GetComponent<MeshRenderer>().material = planeHoverMaterial;
 					}
@@ -287,7 +285,7 @@ public class EditingGrid : MonoBehaviour
 
 	private void UpdateSelectedTile()
 	{
-		var vector = new Vector3(gridWidth / 2 - 0.5f, -0.5f, gridHeight / 2 - 0.5f);
+		var offset = new Vector3(gridWidth / 2 - 0.5f, -0.5f, gridHeight / 2 - 0.5f);
 		if (selectedTilePrefab != null && !clearBlockMode && selectionStage == -1)
 		{
 			if (hoverPoint.x != -1f && hoverPoint.y != -1f && !editorUI.IsMouseOverGui())
@@ -296,14 +294,14 @@ public class EditingGrid : MonoBehaviour
 				selectedTile = Instantiate(selectedTilePrefab.prefab);
 				selectedTile.AddComponent<BoxCollider>();
 				selectedTile.transform.SetParent(container.transform);
-				selectedTile.transform.localPosition = new Vector3(hoverPoint.x, 0f, hoverPoint.y) + selectedTilePrefab.posOverrideWorld - vector;
-				var quaternion = Quaternion.AngleAxis(90 * (rotation % 4), Vector3.up) * selectedTilePrefab.rotOverrideWorld;
+				selectedTile.transform.localPosition = new Vector3(hoverPoint.x, 0f, hoverPoint.y) + selectedTilePrefab.posOverrideWorld - offset;
+				var totalRotation = Quaternion.AngleAxis(90 * (rotation % 4), Vector3.up) * selectedTilePrefab.rotOverrideWorld;
 
 				Vector3 axis;
 				float angle;
-				quaternion.ToAngleAxis(out angle, out axis);
+				totalRotation.ToAngleAxis(out angle, out axis);
 				selectedTile.transform.localRotation = Quaternion.identity;
-				selectedTile.transform.RotateAround(selectedTile.gameObject.GetComponent<BoxCollider>().bounds.center, axis, angle);
+				selectedTile.transform.RotateAround(selectedTile.GetComponent<BoxCollider>().bounds.center, axis, angle);
 				selectedTile.transform.localScale = Vector3.Scale(new Vector3(1f, 1f, 1f) * 0.51f, selectedTilePrefab.scaleOverrideWorld);
 				ItemSpawner.ApplyColorOn(selectedTile, levelMatrix.tileColor);
 				ItemSpawner.ApplyMaterialOn(selectedTile, holoMaterial, levelMatrix.tileColor);
@@ -322,7 +320,7 @@ public class EditingGrid : MonoBehaviour
 				Destroy(selectedTile);
 				selectedTile = Instantiate(selectionBoxModel);
 				selectedTile.transform.SetParent(container.transform);
-				selectedTile.transform.localPosition = new Vector3(hoverPoint.x, -0.5f, hoverPoint.y + 0.5f) - vector;
+				selectedTile.transform.localPosition = new Vector3(hoverPoint.x, -0.5f, hoverPoint.y + 0.5f) - offset;
 				selectedTile.transform.localScale = new Vector3(1f, 1f, 1f) * 0.5f;
 				ItemSpawner.ApplyTypeMaterialOn(selectedTile, holoMaterial, (selectionStage != 0) ? Color.yellow : Color.green);
 				return;
@@ -342,30 +340,30 @@ public class EditingGrid : MonoBehaviour
 			selectionEndPos = new Vector3(hoverPoint.x, editorObject.editGridHeight, hoverPoint.y);
 			if (!selectionEndPos.Equals(lastSelectionEndPos))
 			{
-				var vector = new Vector3(gridWidth / 2 - 0.5f, -0.5f, gridHeight / 2 - 0.5f);
+				var offset = new Vector3(gridWidth / 2 - 0.5f, -0.5f, gridHeight / 2 - 0.5f);
 				ClearSelection();
-				var vector2 = new Vector3(Mathf.Min(selectionStartPos.x, selectionEndPos.x), Mathf.Min(selectionStartPos.y, selectionEndPos.y), Mathf.Min(selectionStartPos.z, selectionEndPos.z));
-				var vector3 = new Vector3(Mathf.Max(selectionStartPos.x, selectionEndPos.x), Mathf.Max(selectionStartPos.y, selectionEndPos.y), Mathf.Max(selectionStartPos.z, selectionEndPos.z));
+				var minPoint = new Vector3(Mathf.Min(selectionStartPos.x, selectionEndPos.x), Mathf.Min(selectionStartPos.y, selectionEndPos.y), Mathf.Min(selectionStartPos.z, selectionEndPos.z));
+				var maxPoint = new Vector3(Mathf.Max(selectionStartPos.x, selectionEndPos.x), Mathf.Max(selectionStartPos.y, selectionEndPos.y), Mathf.Max(selectionStartPos.z, selectionEndPos.z));
 				if (hoverPoint.x != -1f && hoverPoint.y != -1f && selectedTilePrefab != null)
 				{
-					for (var i = vector2.x; i <= vector3.x; i++)
+					for (var i = minPoint.x; i <= maxPoint.x; i++)
 					{
-						for (var j = vector2.y; j <= vector3.y; j++)
+						for (var j = minPoint.y; j <= maxPoint.y; j++)
 						{
-							for (var k = vector2.z; k <= vector3.z; k++)
+							for (var k = minPoint.z; k <= maxPoint.z; k++)
 							{
-								var gameObject = Instantiate(selectedTilePrefab.prefab);
-								gameObject.AddComponent<BoxCollider>();
-								gameObject.transform.SetParent(selectionHoloContainer.transform);
-								gameObject.transform.localPosition = new Vector3(i, j - editorObject.editGridHeight, k) + selectedTilePrefab.posOverrideWorld - vector;
-								var quaternion = Quaternion.AngleAxis(90 * (rotation % 4), Vector3.up) * selectedTilePrefab.rotOverrideWorld;
+								var holo = Instantiate(selectedTilePrefab.prefab);
+								holo.AddComponent<BoxCollider>();
+								holo.transform.SetParent(selectionHoloContainer.transform);
+								holo.transform.localPosition = new Vector3(i, j - editorObject.editGridHeight, k) + selectedTilePrefab.posOverrideWorld - offset;
+								var totalRotation = Quaternion.AngleAxis(90 * (rotation % 4), Vector3.up) * selectedTilePrefab.rotOverrideWorld;
 								
 								Vector3 axis;
 								float angle;
-								quaternion.ToAngleAxis(out angle, out axis);
-								gameObject.transform.RotateAround(gameObject.gameObject.GetComponent<BoxCollider>().bounds.center, axis, angle);
-								gameObject.transform.localScale = Vector3.Scale(new Vector3(1f, 1f, 1f) * 0.51f, selectedTilePrefab.scaleOverrideWorld);
-								ItemSpawner.ApplyMaterialOn(gameObject, holoMaterial, levelMatrix.tileColor);
+								totalRotation.ToAngleAxis(out angle, out axis);
+								holo.transform.RotateAround(holo.GetComponent<BoxCollider>().bounds.center, axis, angle);
+								holo.transform.localScale = Vector3.Scale(new Vector3(1f, 1f, 1f) * 0.51f, selectedTilePrefab.scaleOverrideWorld);
+								ItemSpawner.ApplyMaterialOn(holo, holoMaterial, levelMatrix.tileColor);
 							}
 						}
 					}
