@@ -52,7 +52,7 @@ public class LevelMatrix : MonoBehaviour {
 		this.SetupPortals ();
 
 		if (this.editorController) {
-			this.editorController.GetComponent<EditorController> ().UpdateGuiOnLevelLoad ();
+			this.editorController.UpdateGuiOnLevelLoad ();
 		}
 		UpdateWarningIcons ();
 	}
@@ -74,7 +74,7 @@ public class LevelMatrix : MonoBehaviour {
 			data.prefabData = blockData;
 			data.rotation = rotation;
 			data.blockId = blockData.tileId;
-			data.gameObject = @Instantiate(data.type);
+			data.gameObject = Instantiate(data.type);
 			data.gameObject.AddComponent<BoxCollider> ().size = new Vector3 (1.9f, 1.9f, 1.9f);
 			data.isAir = false;
 			Vector3 offsetToWorldCenter = new Vector3 (
@@ -209,9 +209,9 @@ public class LevelMatrix : MonoBehaviour {
 		Vector3 minPoint = new Vector3 (Mathf.Min (start.x, end.x), Mathf.Min (start.y, end.y), Mathf.Min(start.z, end.z));
 		Vector3 maxPoint = new Vector3 (Mathf.Max (start.x, end.x), Mathf.Max (start.y, end.y), Mathf.Max(start.z, end.z));
 		for (float x = minPoint.x; x <= maxPoint.x; x++) {
-			for (float z = minPoint.y; z <= maxPoint.y; z++) {
-				for (float y = minPoint.z; y <= maxPoint.z; y++) {
-					this.SetBlock (new Vector3 (x, z, y), color, blockData, rotation, editorUI.currentType, "null");
+			for (float y = minPoint.y; y <= maxPoint.y; y++) {
+				for (float z = minPoint.z; z <= maxPoint.z; z++) {
+					this.SetBlock (new Vector3 (x, y, z), color, blockData, rotation, editorUI.currentType, "null");
 				}
 			}
 		}

@@ -30,7 +30,7 @@ public class Robot : MonoBehaviour {
     bool isColliding = false;
 	bool isTurning = false;
 	float turnTicks = 0;
-    Direction dirOverride = Robot.Direction.LEFT;
+    Direction dirOverride = Direction.LEFT;
 	float rotation = 0f, targetRotation = 0f;
 	Vector3 offset = new Vector3();
 	Vector3 worldPos = new Vector3();
@@ -94,13 +94,13 @@ public class Robot : MonoBehaviour {
 			rotAxis,rotDegs);
 		gameObject.transform.localScale = new Vector3(1f,1f,1f) * 0.4f;
 		gameObject.transform.localPosition = tileData.position - offset;
-		ApplyColorOnRobot(gameObject,controller.robotMaterial,(int)type == 0 ? redColor : blueColor);
+		ApplyColorOnRobot(gameObject,controller.robotMaterial,type == TileDatabase.BlockTypes.RED ? redColor : blueColor);
 		//Creating Light
 		GameObject glowingColor = new GameObject();
 		glowingColor.transform.SetParent(gameObject.transform);
 		glowingColor.transform.localPosition = Vector3.zero;
 		Light lightOfGlow = glowingColor.AddComponent<Light>();
-		lightOfGlow.color = (int)type == 0 ? redColor : blueColor;
+		lightOfGlow.color = type == TileDatabase.BlockTypes.RED ? redColor : blueColor;
 		lightOfGlow.type = LightType.Point;
 		lightOfGlow.intensity = 8f;
 		lightOfGlow.range = 3f;
@@ -117,12 +117,12 @@ public class Robot : MonoBehaviour {
 		gameObject.transform.rotation = rotation;
 		gameObject.transform.localScale = new Vector3(1f,1f,1f) * 0.4f;
 		gameObject.transform.localPosition = position;
-		ApplyColorOnRobot(gameObject,controller.robotMaterial,(int)type == 0 ? redColor : blueColor);
+		ApplyColorOnRobot(gameObject,controller.robotMaterial,type == TileDatabase.BlockTypes.RED ? redColor : blueColor);
 		GameObject glowingColor = new GameObject();
 		glowingColor.transform.SetParent(gameObject.transform);
 		glowingColor.transform.localPosition = Vector3.zero;
 		Light lightOfGlow = glowingColor.AddComponent<Light>();
-		lightOfGlow.color = (int)type == 0 ? Color.red : Color.blue;
+		lightOfGlow.color = type == TileDatabase.BlockTypes.RED ? Color.red : Color.blue;
 		lightOfGlow.type = LightType.Point;
 		lightOfGlow.intensity = 8f;
 		lightOfGlow.range = 3f;
@@ -189,7 +189,7 @@ public class Robot : MonoBehaviour {
 					gameObject.transform.localPosition -= gameObject.transform.forward * moveDeltaForward * 1.1f;
 					AlignPosition();
 					//TURN MOVEMENT
-					turnDirection = (int)robotType == 0 ? 1f : -1f;
+					turnDirection = robotType == TileDatabase.BlockTypes.RED ? 1f : -1f;
 					if(!canGoLeft && canGoRight) turnDirection = 1f;
 					if(canGoLeft && !canGoRight) turnDirection = -1f;
 					targetRotation = rotation + 90f * turnDirection;
@@ -197,7 +197,7 @@ public class Robot : MonoBehaviour {
 					isColliding = false;
 					turnTicks = 0;
 				} if (isTurning) {
-					turnTicks += (1);
+					turnTicks++;
 					
 					if (rotation < targetRotation) {
 						rotation += turnDirection * rotDelta;
