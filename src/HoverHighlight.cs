@@ -31,7 +31,7 @@ public class HoverHighlight : MonoBehaviour, IPointerEnterHandler, IPointerExitH
     public Camera targetCamera;
 
     [System.NonSerialized]
-    public GameObject levelMatrix;
+    public GameObject levelContainer;
 
     [System.NonSerialized]
     public int levelID;
@@ -57,7 +57,7 @@ public class HoverHighlight : MonoBehaviour, IPointerEnterHandler, IPointerExitH
     {
         /// Set the color to the normal color at the start
         GetComponent<RawImage>().color = normalColor;
-        if(levelMatrix == null)
+        if(levelContainer == null)
         {
             levelID = -1;
         }
@@ -65,7 +65,7 @@ public class HoverHighlight : MonoBehaviour, IPointerEnterHandler, IPointerExitH
 
     void Update()
     {
-        if(levelMatrix != null)
+        if(levelContainer != null)
         {
             if (isRotating)
             {
@@ -95,7 +95,7 @@ public class HoverHighlight : MonoBehaviour, IPointerEnterHandler, IPointerExitH
         if (!(thumbSpawner.GetComponent<ThumbSpawner>().isDialogOpen))
         {
             GetComponent<RawImage>().color = hoverColor;
-            if (levelMatrix != null)
+            if (levelContainer != null)
             {
                 targetCamera.fieldOfView = 50.0f;
             }
@@ -117,7 +117,7 @@ public class HoverHighlight : MonoBehaviour, IPointerEnterHandler, IPointerExitH
         if (!(thumbSpawner.GetComponent<ThumbSpawner>().isDialogOpen))
         {
             GetComponent<RawImage>().color = normalColor;
-            if (levelMatrix != null)
+            if (levelContainer != null)
             {
                 targetCamera.fieldOfView = 60.0f;
             }
@@ -158,7 +158,7 @@ public class HoverHighlight : MonoBehaviour, IPointerEnterHandler, IPointerExitH
 
     private void SetRotation(float angle)
     {
-        levelMatrix.transform.rotation = Quaternion.AngleAxis(angle, Vector3.up);
+        levelContainer.transform.rotation = Quaternion.AngleAxis(angle, Vector3.up);
     }
 
     /*

@@ -19,7 +19,7 @@ public class ItemSpawner : MonoBehaviour {
         displayBlockList.Clear();
         int cr = 1;
         foreach (PrefabData prefabData in TileDatabase.GetInstance().tilePrefabs) {
-            GameObject prefabInstance = Instantiate(prefabData.prefab, Vector3.zero, Quaternion.identity) as GameObject;
+            GameObject prefabInstance = Instantiate(prefabData.prefab, Vector3.zero, Quaternion.identity);
             prefabInstance.transform.parent = this.transform;
 
             prefabInstance.transform.localRotation = prefabData.rotOverrideDisp;

@@ -70,8 +70,8 @@ public class ThumbSpawner : MonoBehaviour, ILevelSelectHandler
 			AddThumb (null, k++, true);
 		}
 
-		textTitle.GetComponent<Text> ().color = editMode ? textColorEdit : textColorSelect;
-		textTitle.GetComponent<Text> ().text = editMode ? "Edit Level" : "Select Level";
+		textTitle.color = editMode ? textColorEdit : textColorSelect;
+		textTitle.text = editMode ? "Edit Level" : "Select Level";
 
 		for (int i = 0; i < panelSpawnPoint.transform.childCount; i++)
 		{
@@ -120,8 +120,8 @@ public class ThumbSpawner : MonoBehaviour, ILevelSelectHandler
 		Vector2 scale = new Vector3(Screen.width * mint/1426f,
 		                            Screen.height*2f/807f);
 
-		Vector2 size = new Vector2( (float)Screen.width,
-		                           (float)Screen.height);
+		Vector2 size = new Vector2( Screen.width,
+		                           Screen.height);
 		if(!size.Equals(lastScreenSize))
 		{
 			foreach (GameObject thumb in thumbList)
@@ -180,7 +180,7 @@ public class ThumbSpawner : MonoBehaviour, ILevelSelectHandler
 
 		if (currentPageTf == null)
 		{
-			currentPageObj = Instantiate(pagePrefab) as GameObject;
+			currentPageObj = Instantiate(pagePrefab);
 			currentPageObj.name = pageName;
 			currentPageObj.transform.SetParent(panelSpawnPoint.transform);
 			currentPageObj.transform.localScale = Vector3.one;
@@ -193,7 +193,7 @@ public class ThumbSpawner : MonoBehaviour, ILevelSelectHandler
 		}
 
 		GameObject thumbBorder = new GameObject ("panel_" + (addIcon ? "addlevel" : level.levelName), typeof (RectTransform));
-		GameObject panelTexture = Instantiate (texturePanelPrefab) as GameObject;
+		GameObject panelTexture = Instantiate (texturePanelPrefab);
 
 		thumbBorder.AddComponent<CanvasRenderer>();
 		thumbBorder.AddComponent<Image>();
@@ -226,12 +226,12 @@ public class ThumbSpawner : MonoBehaviour, ILevelSelectHandler
 		panelRect.anchoredPosition = new Vector2 (0, 0);
 
 		GameObject cameraObj = null;
-		GameObject levelMatrix = null;
+		GameObject levelContainer = null;
 		
 		if (!addIcon)
 		{
 
-			cameraObj = Instantiate (cameraPrefab) as GameObject;
+			cameraObj = Instantiate (cameraPrefab);
 			cameraObj.transform.SetParent (cameraSpawnPoint.transform);
 			cameraObj.transform.localPosition = new Vector3(index * 2050, 70, 0);
 			cameraObj.transform.localRotation = Quaternion.Euler(20, 0, 0);
@@ -244,11 +244,11 @@ public class ThumbSpawner : MonoBehaviour, ILevelSelectHandler
 
 			panelTexture.GetComponent<RawImage>().texture = renderTexture;
 
-			levelMatrix = new GameObject("LevelContainer_" + level.levelName);
-			levelMatrix.transform.SetParent(cameraSpawnPoint.transform);
-			levelMatrix.transform.localPosition = new Vector3 (index * 2050, 0, 100+Mathf.Max(level.levelSize.z, level.levelSize.x) * 6);
-			level.AddBlocksTo(levelMatrix.transform, new Vector3(level.levelSize.x/2.0f-0.5f,0,level.levelSize.z/2.0f-0.5f), tileMaterial);
-			levelMatrix.transform.localScale = Vector3.one * 15;
+			levelContainer = new GameObject("LevelContainer_" + level.levelName);
+			levelContainer.transform.SetParent(cameraSpawnPoint.transform);
+			levelContainer.transform.localPosition = new Vector3 (index * 2050, 0, 100+Mathf.Max(level.levelSize.z, level.levelSize.x) * 6);
+			level.AddBlocksTo(levelContainer.transform, new Vector3(level.levelSize.x/2.0f-0.5f,0,level.levelSize.z/2.0f-0.5f), tileMaterial);
+			levelContainer.transform.localScale = Vector3.one * 15;
 
 			panelTexture.GetComponent<HoverHighlight> ().targetCamera = cameraObj.GetComponent<Camera> ();
 			panelTexture.GetComponent<HoverHighlight> ().SetLevel (level);
@@ -294,7 +294,7 @@ public class ThumbSpawner : MonoBehaviour, ILevelSelectHandler
 			panelTexture.GetComponent<RawImage>().texture = addLevelTexture;
 		}
 
-		GameObject deleteButton = Instantiate(deleteButtonPrefab) as GameObject;
+		GameObject deleteButton = Instantiate(deleteButtonPrefab);
 		RectTransform deleteTf = deleteButton.GetComponent<RectTransform>();
 
 		deleteButton.transform.SetParent(panelTexture.transform);
@@ -309,7 +309,7 @@ public class ThumbSpawner : MonoBehaviour, ILevelSelectHandler
 		});
 
 		deleteButton.SetActive(false);
-		panelTexture.GetComponent<HoverHighlight>().levelMatrix = levelMatrix;
+		panelTexture.GetComponent<HoverHighlight>().levelContainer = levelContainer;
 		panelTexture.GetComponent<HoverHighlight>().levelID = index;
 		panelTexture.GetComponent<HoverHighlight> ().SetSelectHandler (this);
 	}
@@ -319,7 +319,7 @@ public class ThumbSpawner : MonoBehaviour, ILevelSelectHandler
 		index = index % 6;
 
 		float xScale = (index % 3) * 0.5f;
-		float yScale = (2 - (int) (index / 3)) * 0.5f;
+		float yScale = (2 - index / 3) * 0.5f;
 		yScale = (float)(System.Math.Floor (yScale));
 
 		tf.anchorMin = new Vector2 (xScale, yScale);
@@ -357,18 +357,18 @@ public class ThumbSpawner : MonoBehaviour, ILevelSelectHandler
 	{
 		if (levelID == -1)
 		{
-			textHoverTooltip.GetComponent<Text>().text = "Create a new level";
+			textHoverTooltip.text = "Create a new level";
 			frame.GetComponent<Image>().color = new Color(1,1,1,0.2f);
 		}
 		else
 		{
-			textHoverTooltip.GetComponent<Text>().text = (editMode ? "Edit " : "Play ") + "level: " + levelList[levelID].levelName;
+			textHoverTooltip.text = (editMode ? "Edit " : "Play ") + "level: " + levelList[levelID].levelName;
 		}
 	}
 	
 	public void OnHoverLost (int levelID, GameObject obj, GameObject frame)
 	{
-		textHoverTooltip.GetComponent<Text>().text = string.Empty;
+		textHoverTooltip.text = string.Empty;
 
 		if (levelID == -1)
 		{
