@@ -60,7 +60,7 @@ public class CameraController : MonoBehaviour
 		zoomDist += axis;
 		if (zoomDist > minZoom && zoomDist < maxZoom)
 		{
-			transform.position += transform.forward * axis * zoomFactor * zoomSmooth;
+			transform.position += transform.forward * axis * zoomSmooth;
 			hasMoved = !lastPosition.Equals(new Vector3(transform.position.x, lastPosition.y, transform.position.z));
 			lastPosition = new Vector3(transform.position.x, lastPosition.y, transform.position.z);
 		}
